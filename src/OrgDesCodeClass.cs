@@ -79,7 +79,7 @@ namespace MiRenderOption
             DateTime NowTimeData = DateTime.Now;
             string dateString = "yyyy/MM/dd-HH:mm:ss";
 
-            return NowTimeData.ToString(dateString);
+            return NowTimeData.ToString(dateString, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         private static string SetTimeData(string date)
@@ -87,7 +87,7 @@ namespace MiRenderOption
             long TICKS_AT_EPOCH = 621355968000000000L;
             string dateString = "yyyy/MM/dd-HH:mm:ss";
 
-            DateTime d = DateTime.ParseExact(date, dateString, null);
+            DateTime d = DateTime.ParseExact(date, dateString, System.Globalization.CultureInfo.InvariantCulture);
             long since = (d.ToUniversalTime().Ticks - TICKS_AT_EPOCH) / TimeSpan.TicksPerSecond;
 
             return since.ToString();
@@ -102,6 +102,7 @@ namespace MiRenderOption
             ICryptoTransform encryptor = des.CreateEncryptor();
             byte[] returnByte = encryptor.TransformFinalBlock(bcrypt, 0, bcrypt.Length);
             encryptor.Dispose();
+            des.Dispose();
 
             return returnByte;
         }
@@ -115,6 +116,7 @@ namespace MiRenderOption
             ICryptoTransform decryptor = des.CreateDecryptor();
             byte[] returnByte = decryptor.TransformFinalBlock(bcrypt, 0, bcrypt.Length);
             decryptor.Dispose();
+            des.Dispose();
 
             return returnByte;
         }

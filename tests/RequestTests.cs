@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -10,13 +11,16 @@ namespace MiRenderOption.Tests
         const string Sample = "?name1=value2&name3=value4&name5=value6&name7=value8&name9=value0";
 
         [Theory]
-        [InlineData("?a=1&b=2", "?a=1&b=2")]
-        [InlineData("", Sample)]
-        public void PrintedRequestDecryptsBackToTheQuery(string argument, string query)
+        [InlineData("?a=1&b=2", "?a=1&b=2", "")]
+        [InlineData("", Sample, "")]
+        [InlineData("?a=1&b=2", "?a=1&b=2", "th-TH")]
+        public void PrintedRequestDecryptsBackToTheQuery(string argument, string query, string culture)
         {
             TextWriter stdout = Console.Out;
+            CultureInfo current = CultureInfo.CurrentCulture;
             StringWriter output = new StringWriter();
             Console.SetOut(output);
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
             try
             {
                 typeof(OrgDesCodeClass).Assembly.EntryPoint.Invoke(null, new object[] { new[] { argument } });
@@ -24,9 +28,10 @@ namespace MiRenderOption.Tests
             finally
             {
                 Console.SetOut(stdout);
+                CultureInfo.CurrentCulture = current;
             }
 
-            Match request = Regex.Match(output.ToString(), @"^PVER=2&TIME=(\d{4}/\d\d/\d\d-\d\d:\d\d:\d\d)&RDAT=([0-9a-f]+)$");
+            Match request = Regex.Match(output.ToString(), @"^PVER=2&TIME=(20\d\d/\d\d/\d\d-\d\d:\d\d:\d\d)&RDAT=([0-9a-f]+)$");
             Assert.True(request.Success, output.ToString());
             Assert.Equal(query, OrgDesCodeClass.OrgDecryptText(request.Groups[2].Value, request.Groups[1].Value));
         }
