@@ -15,10 +15,10 @@ namespace MiRenderOption
 
             // First Crypt. Crypt target is custom number, Key and IV are fix value.
             byte[] bCrypt1 = System.Text.Encoding.UTF8.GetBytes(SetTimeData(date));
-            byte[] Crypy1Done = EncryptText(bCrypt1, bKey, bIV);
+            byte[] Crypt1Done = EncryptText(bCrypt1, bKey, bIV);
 
             // To Hex ASCII String
-            string Crypt1DoneHex = ToHexString(Crypy1Done);
+            string Crypt1DoneHex = ToHexString(Crypt1Done);
 
             // Second Key
             byte[] bKey2 = System.Text.Encoding.UTF8.GetBytes(Crypt1DoneHex.Substring(Crypt1DoneHex.Length - 8, 8));
@@ -51,10 +51,10 @@ namespace MiRenderOption
 
             // First Crypt. Crypt target is custom number, Key and IV are fix value.
             byte[] bCrypt1 = System.Text.Encoding.UTF8.GetBytes(SetTimeData(date));
-            byte[] Crypy1Done = EncryptText(bCrypt1, bKey, bIV);
+            byte[] Crypt1Done = EncryptText(bCrypt1, bKey, bIV);
 
             // To Hex ASCII String
-            string Crypt1DoneHex = ToHexString(Crypy1Done);
+            string Crypt1DoneHex = ToHexString(Crypt1Done);
 
             // Second Key
             byte[] bKey2 = System.Text.Encoding.UTF8.GetBytes(Crypt1DoneHex.Substring(Crypt1DoneHex.Length - 8, 8));
