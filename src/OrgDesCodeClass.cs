@@ -84,11 +84,10 @@ namespace MiRenderOption
 
         private static string SetTimeData(string date)
         {
-            long TICKS_AT_EPOCH = 621355968000000000L;
             string dateString = "yyyy/MM/dd-HH:mm:ss";
 
             DateTime d = DateTime.ParseExact(date, dateString, System.Globalization.CultureInfo.InvariantCulture);
-            long since = (d.ToUniversalTime().Ticks - TICKS_AT_EPOCH) / TimeSpan.TicksPerSecond;
+            long since = (d.ToUniversalTime().Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond;
 
             return since.ToString();
         }
